@@ -165,7 +165,7 @@ public static class Levels
 		}
 		Make("smokeParticles", car, 0, 1, 0).AddComponent<ParticleSystem>();
 
-		GameObject bmx = Make("bmx", null, 0, 0.3f, 3);
+		GameObject bmx = Make("bmx", null, 0, 0.3f, 5);
 		bmx.AddComponent<BmxScript>();
 		bmx.AddComponent<FirstPersonController>();
 		Controller(bmx, 0.6f, 0.3f);

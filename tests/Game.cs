@@ -20,8 +20,8 @@ public static class Game
 		EngineHost.hook = events.Add;
 		EngineHost.quitRequested = false;
 		Input.Feed(new KeyCode[0], new Dictionary<int, float>());
-		EngineHost.LoadLevel(level);
 		events.Clear();
+		EngineHost.LoadLevel(level);
 	}
 
 	public static void Run(int frames, params KeyCode[] keys) { Run(frames, new Dictionary<int, float>(), keys); }

@@ -108,7 +108,7 @@ public class CameraScript : MonoBehaviour
             
         zoomOffset = myTransform.forward * zoomDistCur;
 
-        targetPos = GameManager.player.position + offset - zoomOffset + viewOffsetCur + shakeOffsetCur;
+        targetPos = GameManager.player.position + offset + zoomOffset + viewOffsetCur + shakeOffsetCur;
             
         myBloomOptimized.intensity = bloomIntensityCur;
 

@@ -50,6 +50,24 @@ public class FireTests
 	}
 
 	[Fact]
+	public void ABurningPersonFlashesOnlyForFortyFramesAfterTheLastHit()
+	{
+		BipedMovement person = IgniteInFront("human1");
+		Renderer body = person.transform.FindChild("graphics").FindChild("body").FindChild("graphics").GetComponent<Renderer>();
+		Color skin = body.material.color;
+		bool flashed = false;
+		for (int i = 0; i < 30; i++)
+		{
+			Game.Run(1);
+			flashed |= body.material.color.b > 0.9f;
+		}
+		Assert.True(flashed);
+		Game.Run(20);
+		Assert.Equal(skin.b, body.material.color.b, 2);
+		Assert.True(person.onFire && !person.died);
+	}
+
+	[Fact]
 	public void SeagullsBurnDownInHalfThePeoplesTime()
 	{
 		BipedMovement seagull = IgniteInFront("seagull1");

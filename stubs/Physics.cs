@@ -116,7 +116,6 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider.transform; } }
 	}
@@ -162,7 +161,7 @@ namespace UnityEngine
 				found = true;
 				Vector3 normal = Vector3.zero;
 				Set(ref normal, axis, Get(ray.direction, axis) > 0 ? -1 : 1);
-				hitInfo = new RaycastHit { point = ray.origin + ray.direction * enter, normal = normal, distance = enter, collider = c };
+				hitInfo = new RaycastHit { point = ray.origin + ray.direction * enter, normal = normal, collider = c };
 			}
 			return found;
 		}

@@ -32,8 +32,6 @@ namespace UnityEngine
 			while (points.Count <= index) points.Add(Vector3.zero);
 			points[index] = position;
 		}
-
-		public Vector3 GetPosition(int index) { return points[index]; }
 	}
 
 	public class Mesh : Object

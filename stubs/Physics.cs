@@ -194,6 +194,7 @@ namespace UnityEngine
 		// begin to touch tell both their behaviours.
 		internal static void Step()
 		{
+			var colliders = new List<Collider>(EngineHost.Active<Collider>());
 			foreach (Rigidbody rb in EngineHost.Active<Rigidbody>())
 			{
 				if (rb.isKinematic) continue;
@@ -202,7 +203,7 @@ namespace UnityEngine
 				Collider own = rb.GetComponent<Collider>();
 				if (own == null) continue;
 				var touching = new HashSet<Collider>();
-				foreach (Collider other in EngineHost.Active<Collider>())
+				foreach (Collider other in colliders)
 				{
 					if (Within(other.transform, rb.transform) || !own.Overlaps(other)) continue;
 					touching.Add(other);

@@ -122,8 +122,9 @@ namespace UnityEngine
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
 
-		// While it plays, each particle of the frame casts a ray along the system's forward, as far
-		// as it flies in its lifetime; the behaviours on this object hear what it meets.
+		// While it plays, the particles of the frame fly along the system's forward, as far as they
+		// go in their lifetime, so one ray serves them all; the behaviours on this object hear what
+		// each particle meets.
 		internal static void StepAll()
 		{
 			foreach (ParticleSystem ps in EngineHost.Active<ParticleSystem>())
@@ -132,13 +133,11 @@ namespace UnityEngine
 				ps.carry += ps.emissionRate * Time.deltaTime;
 				int count = (int)Math.Floor(ps.carry);
 				ps.carry -= count;
-				for (int i = 0; i < count && !ps.destroyed; i++)
-				{
-					RaycastHit hit;
-					if (!Physics.Raycast(new Ray(ps.transform.position, ps.transform.forward), out hit, ps.startSpeed * ps.startLifetime)) break;
+				RaycastHit hit;
+				if (count == 0 || !Physics.Raycast(new Ray(ps.transform.position, ps.transform.forward), out hit, ps.startSpeed * ps.startLifetime)) continue;
+				for (int i = 0; i < count; i++)
 					foreach (Component c in ps.gameObject.components.ToArray())
 						EngineHost.Send(c, "OnParticleCollision", hit.collider.gameObject);
-				}
 			}
 		}
 	}

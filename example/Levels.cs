@@ -6,7 +6,7 @@ using UnityStandardAssets.ImageEffects;
 
 public static class Levels
 {
-	// The layer of the ground; its mask is what BipedMovement's feet pass as their ray's length.
+	// The layer of the ground, the only one that BipedMovement's foot rays look for.
 	public static readonly LayerMask groundMask = 1 << 8;
 
 	public static void Register()
@@ -93,13 +93,13 @@ public static class Levels
 	// the prop lies west, the car south, the bmx north, the fries north-west, the fence south-east.
 	static void BuildBeach()
 	{
-		GameObject player = Make("player", null, 0, 0.3f, 0);
+		GameObject player = Make("player", null, 0, 0.5f, 0);
 		BipedMovement biped = player.AddComponent<BipedMovement>();
 		biped.isHuman = false;
 		biped.inverseKinematicsLayerMask = groundMask;
 		biped.audioFootsteps = Clips("footstep", 3);
 		player.AddComponent<FirstPersonController>();
-		Controller(player, 0.6f, 0.3f);
+		Controller(player, 1, 0.3f);
 		Sound(player);
 		GameObject graphics = Make("graphics", player);
 		GameObject body = Make("body", graphics);
@@ -142,6 +142,7 @@ public static class Levels
 
 		GameObject ground = Make("ground", null, 0, -0.5f, 0);
 		ground.tag = "ground";
+		ground.layer = 8;
 		Box(ground, 200, 1, 200);
 
 		AISpawner spawner = Make("AISpawner", null).AddComponent<AISpawner>();
@@ -237,7 +238,7 @@ public static class Levels
 		biped.isHuman = isHuman;
 		biped.inverseKinematicsLayerMask = groundMask;
 		actor.AddComponent<FirstPersonController>();
-		Controller(actor, isHuman ? 2 : 0.5f, isHuman ? 0.4f : 0.25f);
+		Controller(actor, isHuman ? 2 : 1, isHuman ? 0.4f : 0.25f);
 		Sound(actor);
 		GameObject graphics = Make("graphics", actor);
 		Color skin = isHuman ? new Color(0.9f, 0.7f, 0.6f) : Color.white;

@@ -1473,7 +1473,7 @@ public class BipedMovement : MonoBehaviour {
 		Ray rayBegR = new Ray(rayPointBegR, rayDirR * legDist);
 
 		RaycastHit rayHitL;
-		if(Physics.Raycast(rayBegL, out rayHitL, inverseKinematicsLayerMask)) 
+		if(Physics.Raycast(rayBegL, out rayHitL, Mathf.Infinity, inverseKinematicsLayerMask)) 
 		{
 			if(rayHitL.transform.CompareTag("ground")) 
 			{
@@ -1486,7 +1486,7 @@ public class BipedMovement : MonoBehaviour {
 		}
 
 		RaycastHit rayHitR;
-		if(Physics.Raycast(rayBegR, out rayHitR, inverseKinematicsLayerMask)) 
+		if(Physics.Raycast(rayBegR, out rayHitR, Mathf.Infinity, inverseKinematicsLayerMask)) 
 		{
 			if(rayHitR.transform.CompareTag("ground")) 
 			{

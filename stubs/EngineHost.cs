@@ -98,6 +98,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(original.name);
 			go.tag = original.tag;
 			go.isStatic = original.isStatic;
+			go.layer = original.layer;
 			go.SetActive(original.activeSelf);
 			map[original] = go;
 			map[original.transform] = go.transform;

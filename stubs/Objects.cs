@@ -37,6 +37,7 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public bool isStatic;
+		public int layer;
 
 		public GameObject(string name)
 		{

@@ -132,14 +132,16 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-		// The nearest collider along the ray within maxDistance, leaving out one the ray starts inside.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		// The nearest collider along the ray within maxDistance on a layer of layerMask, leaving out
+		// one the ray starts inside.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = ~0)
 		{
 			hitInfo = new RaycastHit();
 			float best = maxDistance;
 			bool found = false;
 			foreach (Collider c in EngineHost.Active<Collider>())
 			{
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Vector3 min, max;
 				c.Box(out min, out max);
 				float enter = 0, exit = float.MaxValue;

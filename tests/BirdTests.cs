@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,7 +19,7 @@ public class BirdTests
 		float walked = Walk(60, KeyCode.RightArrow);
 		Assert.True(walked > 1);
 		Assert.True(Vector3.Distance(Game.Part("player/graphics").right, Vector3.right) < 0.3f);
-		Assert.Equal(0.3f, GameManager.player.position.y, 2);
+		Assert.Equal(0.5f, GameManager.player.position.y, 2);
 		LineRenderer leg = Game.Part("player/graphics/legL").GetComponent<LineRenderer>();
 		Assert.Equal(3, leg.positionCount);
 		Assert.True(Game.Count("spawn footprint2") > 2);
@@ -27,6 +28,11 @@ public class BirdTests
 		Assert.True(Game.Count("destroy footprint2") > 2);
 		Assert.True(Walk(60, KeyCode.RightArrow, KeyCode.X) > walked + 1);
 		Assert.True(Walk(60, KeyCode.W) == 0 && GameManager.player.position.z > 1);
+		// The feet's rays look through a plank that is not on the ground's layer.
+		Game.Load(1);
+		new GameObject("plank").AddComponent<BoxCollider>().size = new Vector3(20, 0.1f, 20);
+		Game.Run(60, KeyCode.UpArrow);
+		Assert.Contains(Game.events, e => e.StartsWith("spawn footprint2") && float.Parse(e.Split(',')[2].TrimEnd(')'), CultureInfo.InvariantCulture) > 2);
 	}
 
 	[Fact]
@@ -88,13 +94,13 @@ public class BirdTests
 		BipedMovement near = Game.Actors("human1")[0], far = Game.Actors("seagull1")[0];
 		Game.Run(120);
 		Assert.Equal(1, near.transform.position.y, 2);
-		Assert.Equal(0.25f, far.transform.position.y, 2);
+		Assert.Equal(0.5f, far.transform.position.y, 2);
 		Vector3 before = near.transform.position;
 		Game.Run(300);
 		Assert.True(Vector3.Distance(before, near.transform.position) > 0.5f);
 		Assert.False(near.flee);
 		near.transform.position = new Vector3(-3, 1, 0);
-		far.transform.position = new Vector3(-9, 0.25f, 0);
+		far.transform.position = new Vector3(-9, 0.5f, 0);
 		Game.Run(1, KeyCode.Z);
 		Assert.True(near.flee);
 		Assert.False(far.flee);

@@ -220,7 +220,7 @@ public class RandomObject : MonoBehaviour
 				{
 					exploded = true;
 					
-					GameObject tempBigExplosion = Instantiate (smallExplosionPrefab, myTransform.position, Quaternion.identity) as GameObject;
+					GameObject tempBigExplosion = Instantiate (bigExplosionPrefab, myTransform.position, Quaternion.identity) as GameObject;
 					
 					float maxSmallExplosions = 2.0f;
 					

@@ -19,7 +19,7 @@ public class FireTests
 		Game.Load(1);
 		BipedMovement actor = Game.Actors(prefab)[0];
 		foreach (Transform other in Game.Find("AISpawner").transform) other.position = new Vector3(0, 2, 20);
-		actor.transform.position = new Vector3(3, prefab == "human1" ? 1 : 0.25f, 0);
+		actor.transform.position = new Vector3(3, prefab == "human1" ? 1 : 0.5f, 0);
 		RunUntil(() => actor.onFire, 60, KeyCode.Z);
 		return actor;
 	}
@@ -92,7 +92,8 @@ public class FireTests
 		RunUntil(() => prop.curHp <= 0, 300, KeyCode.Z);
 		int bursts = Game.Count("spawn fireExplosion1"), sounds = Game.Count("sound explosion");
 		Game.Run(6);
-		Assert.Equal(bursts + 3, Game.Count("spawn fireExplosion1"));
+		Assert.Equal(bursts + 2, Game.Count("spawn fireExplosion1"));
+		Assert.Equal(1, Game.Count("spawn fireExplosion2"));
 		float largest = 0;
 		for (int i = 0; i < 10; i++)
 		{
@@ -110,12 +111,12 @@ public class FireTests
 	{
 		Game.Load(1);
 		RandomObject prop = Game.Get<RandomObject>("prop");
-		GameManager.player.position = new Vector3(20, 0.3f, 0);
+		GameManager.player.position = new Vector3(20, 0.5f, 0);
 		Game.Run(1);
 		Assert.False(prop.GetComponent<AudioSource>().enabled);
 		prop.curHp = 0;
 		Game.Run(20);
-		Assert.Equal(3, Game.Count("spawn fireExplosion1"));
+		Assert.Equal(2, Game.Count("spawn fireExplosion1"));
 		Assert.Equal(3, Game.Count("sound explosion"));
 	}
 
@@ -164,7 +165,7 @@ public class FireTests
 		Assert.True(propBody.velocity.y > 0);
 		Assert.Equal(0, prop.curHp);
 		Game.Run(6);
-		Assert.Equal(3, Game.Count("spawn fireExplosion1"));
+		Assert.Equal(2, Game.Count("spawn fireExplosion1"));
 	}
 
 	[Fact]

@@ -173,7 +173,7 @@ public class BmxScript : MonoBehaviour
         }
         else
         {
-            curRot.z += (wheelieRotSpdMin - curRot.z) * wheelieRotSpdAcc;
+            curRot = Quaternion.Lerp(curRot, Quaternion.Euler(curRot.eulerAngles.x, curRot.eulerAngles.y, wheelieRotSpdMin), wheelieRotSpdAcc);
         }
 
         myGraphics.localRotation = curRot;

@@ -7,7 +7,8 @@ using UnityStandardAssets.ImageEffects;
 public static class Levels
 {
 	// The layer of the ground, the only one that BipedMovement's foot rays look for.
-	public static readonly LayerMask groundMask = 1 << 8;
+	const int groundLayer = 8;
+	public static readonly LayerMask groundMask = 1 << groundLayer;
 
 	public static void Register()
 	{
@@ -142,7 +143,7 @@ public static class Levels
 
 		GameObject ground = Make("ground", null, 0, -0.5f, 0);
 		ground.tag = "ground";
-		ground.layer = 8;
+		ground.layer = groundLayer;
 		Box(ground, 200, 1, 200);
 
 		AISpawner spawner = Make("AISpawner", null).AddComponent<AISpawner>();

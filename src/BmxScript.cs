@@ -85,7 +85,6 @@ public class BmxScript : MonoBehaviour
 
     void Update()
     {
-        bool _enterBmx = true;
         float _dChar = Vector3.Distance(myTransform.position, GameManager.player.position);
         float _dBmx = 4f;
 
@@ -105,7 +104,7 @@ public class BmxScript : MonoBehaviour
         {
             wheelRotSpdCur += (wheelRotSpdMin - wheelRotSpdCur) * (wheelRotSpdAcc * 0.5f);
         }
-        else if (GameManager.playerScript.onBmx == _enterBmx)
+        else if (GameManager.playerScript.onBmx)
         {
             float _theDelta = 0.15f;
 

@@ -85,8 +85,6 @@ public class CameraScript : MonoBehaviour
 
     private void FollowPlayer()
     {
-        bool _startFiring = true;
-
         viewOffsetTarget = GameManager.playerHead.right * -2;
         viewOffsetCur += (viewOffsetTarget - viewOffsetCur) * viewOffsetSpd;
 
@@ -95,7 +93,7 @@ public class CameraScript : MonoBehaviour
             zoomDistCur += (zoomDistNormal - zoomDistCur) * (zoomDistSpd * 0.5f);
             shakeOffsetCur += (Vector3.zero - shakeOffsetCur) * (shakeOffsetSpd * 0.5f);
         }
-        else if (InputManager.fireButtonHold == _startFiring)
+        else if (InputManager.fireButtonHold)
         {
             zoomDistCur += (zoomDistFire - zoomDistCur) * zoomDistSpd;
 

@@ -104,8 +104,6 @@ public class CarScript : MonoBehaviour
 
 	void Update () 
     {
-        bool _startExploding = true;
-
         myTransform.localScale = curScale;
 
         if (growCounter < growDuration)
@@ -149,7 +147,7 @@ public class CarScript : MonoBehaviour
                     exploding = true;
                 }
             }
-            else if (exploding == _startExploding)
+            else if (exploding)
             {
                 explodeCounter++;
 

@@ -12,7 +12,6 @@ public class GameManager : MonoBehaviour
 
     void Awake()
     {
-        bool _isInEditor = true;
         gameState = 0;
 
         player = GameObject.Find("player").transform;
@@ -27,7 +26,7 @@ public class GameManager : MonoBehaviour
             Application.targetFrameRate = 60;
             QualitySettings.vSyncCount = 1;
         }
-        else if (Application.isEditor == _isInEditor)
+        else if (Application.isEditor)
         {
             Application.targetFrameRate = 60;
             QualitySettings.vSyncCount = 1;

@@ -1387,8 +1387,7 @@ public class BipedMovement : MonoBehaviour {
 
 	void Explode() 
 	{
-		GameObject explosionTemp;
-		explosionTemp = Instantiate(bigExplosionPrefab, myTransform.position, Quaternion.identity) as GameObject;
+		Instantiate(bigExplosionPrefab, myTransform.position, Quaternion.identity);
 
 		int ceilRand = 2;
 		for (int i = 0; i < ceilRand; i++) 
@@ -1398,8 +1397,7 @@ public class BipedMovement : MonoBehaviour {
 			float randZ = 1;
 
 			Vector3 randVec = new Vector3(Random.Range(randX, -randX), Random.Range(randY, -randY), Random.Range(randZ, -randZ));
-			GameObject explosionTemp2;
-			explosionTemp2 = Instantiate(smallExplosionPrefab, myTransform.position + randVec, Quaternion.identity) as GameObject;
+			Instantiate(smallExplosionPrefab, myTransform.position + randVec, Quaternion.identity);
 		}
 
 		ceilRand = 1;
@@ -1422,12 +1420,10 @@ public class BipedMovement : MonoBehaviour {
 
 			Vector3 spawnPoint = myTransform.position + randVec;
 
-			GameObject heartTEMP;
-			heartTEMP = Instantiate(junkObjectPrefab, spawnPoint, Quaternion.identity) as GameObject;
+			Instantiate(junkObjectPrefab, spawnPoint, Quaternion.identity);
 		}
 
-		GameObject ashTemp;
-		ashTemp = Instantiate(ashParticlesPrefab, myTransform.position, Quaternion.identity) as GameObject;
+		Instantiate(ashParticlesPrefab, myTransform.position, Quaternion.identity);
 
 		Destroy (gameObject);
 	}

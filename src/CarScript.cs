@@ -155,9 +155,7 @@ public class CarScript : MonoBehaviour
                 {
                     exploded = true;
 
-                    GameObject _ftwBigExplosion;
-
-                    _ftwBigExplosion = Instantiate(bigExplosionPrefab, myTransform.position, Quaternion.identity) as GameObject;
+                    Instantiate(bigExplosionPrefab, myTransform.position, Quaternion.identity);
 
                     float _explosionNum = 4;
 
@@ -171,8 +169,7 @@ public class CarScript : MonoBehaviour
                             Random.Range(_explosionOffsetY, -_explosionOffsetY),
                             Random.Range(_explosionOffsetZ, -_explosionOffsetZ));
 
-                        GameObject _ftwSmallExplosion;
-                        _ftwSmallExplosion = Instantiate(smallExplosionPrefab, myTransform.position + _explosionOffset, Quaternion.identity) as GameObject;
+                        Instantiate(smallExplosionPrefab, myTransform.position + _explosionOffset, Quaternion.identity);
                     }
 
                     ColorFlash();
@@ -233,8 +230,7 @@ public class CarScript : MonoBehaviour
             }
             Vector3 _junkPos = myTransform.position + _junkOffset;
 
-            GameObject _ftwJunkObject;
-            _ftwJunkObject = Instantiate(junkObjectPrefab, _junkPos, Quaternion.identity) as GameObject;
+            Instantiate(junkObjectPrefab, _junkPos, Quaternion.identity);
         }
     }
 

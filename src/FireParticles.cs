@@ -20,7 +20,7 @@ public class FireParticles : MonoBehaviour {
 					bipedMovement.GetHurt();
 					CameraScript.BloomIncrease(0.15f);
 					GameObject fireExplosionPrefab = Resources.Load("Prefabs/Particles/fireExplosion1") as GameObject;
-					GameObject fireExplosion = Instantiate (fireExplosionPrefab, hit.transform.position, hit.transform.rotation) as GameObject;
+					Instantiate (fireExplosionPrefab, hit.transform.position, hit.transform.rotation);
 				}
 			}
 		}
@@ -36,7 +36,7 @@ public class FireParticles : MonoBehaviour {
 
 			if(Random.value>0.8f){
 				Vector3 tempRot = new Vector3(0, Random.Range(360f, -360f), 0);
-				GameObject scrapParticles = Instantiate (scrapParticlesPrefab, hit.transform.position, Quaternion.Euler(tempRot)) as GameObject;
+				Instantiate (scrapParticlesPrefab, hit.transform.position, Quaternion.Euler(tempRot));
 			}
 		}
 		
@@ -49,7 +49,7 @@ public class FireParticles : MonoBehaviour {
 
 			if(Random.value>0.7f){
 				Vector3 tempRot = new Vector3(0, Random.Range(360f, -360f), 0);
-				GameObject scrapParticles = Instantiate (scrapParticlesPrefab, hit.transform.position, Quaternion.Euler(tempRot)) as GameObject;
+				Instantiate (scrapParticlesPrefab, hit.transform.position, Quaternion.Euler(tempRot));
 			}
 		}
 		

@@ -79,12 +79,12 @@ public class JunkObject : MonoBehaviour
 		{
 			Vector3 randomRotation = new Vector3 (0, Random.Range (360.0f, -360.0f), 0);
 
-			GameObject tempScrapParticles = Instantiate (scrapParticlesPrefab, myTransform.position, Quaternion.Euler (randomRotation)) as GameObject;
+			Instantiate (scrapParticlesPrefab, myTransform.position, Quaternion.Euler (randomRotation));
 		}
 		
 		CameraScript.Screenshake (3);
 		
-		GameObject tempBigExplosion = Instantiate (bigExplosionPrefab, myTransform.position, Quaternion.identity) as GameObject;
+		Instantiate (bigExplosionPrefab, myTransform.position, Quaternion.identity);
 		
 		Vector3 pos = myTransform.position;
 		float radius = 4.0f;

@@ -220,7 +220,7 @@ public class RandomObject : MonoBehaviour
 				{
 					exploded = true;
 					
-					GameObject tempBigExplosion = Instantiate (bigExplosionPrefab, myTransform.position, Quaternion.identity) as GameObject;
+					Instantiate (bigExplosionPrefab, myTransform.position, Quaternion.identity);
 					
 					float maxSmallExplosions = 2.0f;
 					
@@ -236,7 +236,7 @@ public class RandomObject : MonoBehaviour
 						
 						Vector3 randomPos = new Vector3 (UnityEngine.Random.Range (randomX, -randomX), UnityEngine.Random.Range (randomY, -randomY), UnityEngine.Random.Range (randomZ, -randomZ));
 
-						GameObject runSmallExplosions = Instantiate (smallExplosionPrefab, myTransform.position + randomPos, Quaternion.identity) as GameObject;
+						Instantiate (smallExplosionPrefab, myTransform.position + randomPos, Quaternion.identity);
 					}
 					
 					ColorFlash ();

@@ -20,21 +20,19 @@ public class AISpawner : MonoBehaviour
 	private void Awake()
 	{
 		this.myTransform = base.transform;
-		this.humanObj = (Resources.Load("Prefabs/AI/human1") as GameObject);
-		this.seagullObj = (Resources.Load("Prefabs/AI/seagull1") as GameObject);
+		this.humanObj = Resources.Load("Prefabs/AI/human1") as GameObject;
+		this.seagullObj = Resources.Load("Prefabs/AI/seagull1") as GameObject;
 		for (int i = 0; i < this.peopleAmount; i++)
 		{
-			Vector3 position = new Vector3(UnityEngine.Random.Range(this.spawnAreaMin.x, this.spawnAreaMax.x), UnityEngine.Random.Range(this.spawnAreaMin.y, this.spawnAreaMax.y), UnityEngine.Random.Range(this.spawnAreaMin.z, this.spawnAreaMax.z));
-			GameObject gameObject;
-			gameObject = (UnityEngine.Object.Instantiate(this.humanObj, position, Quaternion.identity) as GameObject);
-			gameObject.transform.parent = this.myTransform;
+			Vector3 humanPos = new Vector3(UnityEngine.Random.Range(this.spawnAreaMin.x, this.spawnAreaMax.x), UnityEngine.Random.Range(this.spawnAreaMin.y, this.spawnAreaMax.y), UnityEngine.Random.Range(this.spawnAreaMin.z, this.spawnAreaMax.z));
+			GameObject human = UnityEngine.Object.Instantiate(this.humanObj, humanPos, Quaternion.identity) as GameObject;
+			human.transform.parent = this.myTransform;
 		}
 		for (int j = 0; j < this.seagullAmount; j++)
 		{
-			Vector3 position2 = new Vector3(UnityEngine.Random.Range(this.spawnAreaMin.x, this.spawnAreaMax.x), UnityEngine.Random.Range(this.spawnAreaMin.y, this.spawnAreaMax.y), UnityEngine.Random.Range(this.spawnAreaMin.z, this.spawnAreaMax.z));
-			GameObject gameObject;
-			gameObject = (UnityEngine.Object.Instantiate(this.seagullObj, position2, Quaternion.identity) as GameObject);
-			gameObject.transform.parent = this.myTransform;
+			Vector3 seagullPos = new Vector3(UnityEngine.Random.Range(this.spawnAreaMin.x, this.spawnAreaMax.x), UnityEngine.Random.Range(this.spawnAreaMin.y, this.spawnAreaMax.y), UnityEngine.Random.Range(this.spawnAreaMin.z, this.spawnAreaMax.z));
+			GameObject seagull = UnityEngine.Object.Instantiate(this.seagullObj, seagullPos, Quaternion.identity) as GameObject;
+			seagull.transform.parent = this.myTransform;
 		}
 	}
 }

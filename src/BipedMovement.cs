@@ -1389,8 +1389,8 @@ public class BipedMovement : MonoBehaviour {
 	{
 		Instantiate(bigExplosionPrefab, myTransform.position, Quaternion.identity);
 
-		int ceilRand = 2;
-		for (int i = 0; i < ceilRand; i++) 
+		int spawnNum = 2;
+		for (int i = 0; i < spawnNum; i++) 
 		{
 			float randX = 1;
 			float randY = 1;
@@ -1400,8 +1400,8 @@ public class BipedMovement : MonoBehaviour {
 			Instantiate(smallExplosionPrefab, myTransform.position + randVec, Quaternion.identity);
 		}
 
-		ceilRand = 1;
-		for (int i = 0; i < ceilRand; i++) 
+		spawnNum = 1;
+		for (int i = 0; i < spawnNum; i++) 
 		{
 			Vector3 randVec = Vector3.zero;
 			if(Random.value > 0.5f) 

@@ -71,11 +71,9 @@ public class JunkObject : MonoBehaviour
 	{
 		exploded = true;
 		
-		int i;
+		int scrapParticlesNum = 5;
 		
-		int j = 5;
-		
-		for (i = 0; i < j; i++)
+		for (int i = 0; i < scrapParticlesNum; i++)
 		{
 			Vector3 randomRotation = new Vector3 (0, Random.Range (360.0f, -360.0f), 0);
 

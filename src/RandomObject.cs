@@ -224,11 +224,9 @@ public class RandomObject : MonoBehaviour
 					
 					float maxSmallExplosions = 2.0f;
 					
-					int i;
-					
 					// maxSmallExplosions is a float, so the loop runs for i = 0 and 1, giving two
 					// extra bursts, each within ±2 on x and y and ±4 on z of the prop.
-					for (i = 0; i < maxSmallExplosions; i++)
+					for (int i = 0; i < maxSmallExplosions; i++)
 					{
 						float randomX = 2.0f;
 						float randomY = 2.0f;

@@ -587,7 +587,7 @@ public class BipedMovement : MonoBehaviour {
 			}
 		}
 
-		DebugLines ();
+		CastFeetRays ();
 
 		float dist = Vector3.Distance (myTransform.position, GameManager.player.position);
 
@@ -809,22 +809,22 @@ public class BipedMovement : MonoBehaviour {
 
 			if (moveCounter >= moveDuration) {
 				moveCounter = 0;
-				float maxOffsetTemp;
-				float minOffsetTemp;
+				float maxOffsetX;
+				float maxOffsetZ;
 				if(flee) 
 				{
-					maxOffsetTemp = 8.0f;
-					minOffsetTemp = 8.0f;
+					maxOffsetX = 8.0f;
+					maxOffsetZ = 8.0f;
 					moveDuration = Random.Range(moveDurationMinFlee, moveDurationMaxFlee);
 				}else 
 				{
-					maxOffsetTemp = 3.0f;
-					minOffsetTemp = 3.0f;
+					maxOffsetX = 3.0f;
+					maxOffsetZ = 3.0f;
 					moveDuration = Random.Range(moveDurationMin, moveDurationMax);
 				}
 
-				targetMovePos = myTransform.position + new Vector3 (Random.Range (maxOffsetTemp, -maxOffsetTemp), 
-					0.0f, Random.Range (minOffsetTemp, -minOffsetTemp));
+				targetMovePos = myTransform.position + new Vector3 (Random.Range (maxOffsetX, -maxOffsetX), 
+					0.0f, Random.Range (maxOffsetZ, -maxOffsetZ));
 			} else 
 			{
 				moveCounter++;
@@ -973,8 +973,8 @@ public class BipedMovement : MonoBehaviour {
 		}
 		//--Facing direction & Moving--
 
-		float inputThresholdB = 0.1f;
-		if(Mathf.Abs (horInput) > inputThresholdB || Mathf.Abs (verInput) > inputThresholdB)
+		float moveInputThreshold = 0.1f;
+		if(Mathf.Abs (horInput) > moveInputThreshold || Mathf.Abs (verInput) > moveInputThreshold)
 		{
 			if(!sprinting) 
 			{
@@ -1192,9 +1192,9 @@ public class BipedMovement : MonoBehaviour {
 
 						bodyCurScale += (bodyMaxScale - bodyCurScale) * (bodyPosSpd * 1.5f);
 
-						Vector3 bigify = new Vector3(90.0f, 0.0f, 0.0f);
-						GameObject dustTemp = Instantiate(footprintPrefab, gizmoPointR + new Vector3(0, -0.125f, 0), Quaternion.Euler(gizmoRotR + bigify)) as GameObject;
-						dustTemp.isStatic = true;
+						Vector3 layFlatRot = new Vector3(90.0f, 0.0f, 0.0f);
+						GameObject footprint = Instantiate(footprintPrefab, gizmoPointR + new Vector3(0, -0.125f, 0), Quaternion.Euler(gizmoRotR + layFlatRot)) as GameObject;
+						footprint.isStatic = true;
 						if(isPlayer) 
 						{
 							PlayFootstepAudio ();
@@ -1243,9 +1243,9 @@ public class BipedMovement : MonoBehaviour {
 
 						bodyCurScale += (bodyMaxScale - bodyCurScale) * (bodyPosSpd * 1.5f);
 
-						Vector3 bigify = new Vector3(90.0f, 0.0f, 0.0f);
-						GameObject dustTemp = Instantiate(footprintPrefab, gizmoPointL + new Vector3(0, -0.125f, 0), Quaternion.Euler(gizmoRotL + bigify)) as GameObject;
-						dustTemp.isStatic = true;
+						Vector3 layFlatRot = new Vector3(90.0f, 0.0f, 0.0f);
+						GameObject footprint = Instantiate(footprintPrefab, gizmoPointL + new Vector3(0, -0.125f, 0), Quaternion.Euler(gizmoRotL + layFlatRot)) as GameObject;
+						footprint.isStatic = true;
 						if(isPlayer) 
 						{
 							PlayFootstepAudio ();
@@ -1279,31 +1279,31 @@ public class BipedMovement : MonoBehaviour {
 		{
 			//Arms
 
-			float armLengthTemp = 0.30f;
+			float shoulderOffset = 0.30f;
 
-			armBasePosL = myGraphics.position + (myGraphics.forward * armLengthTemp) + (myTransform.up * 0.4f);
-			armBasePosR = myGraphics.position - (myGraphics.forward * armLengthTemp) + (myTransform.up * 0.4f);
+			armBasePosL = myGraphics.position + (myGraphics.forward * shoulderOffset) + (myTransform.up * 0.4f);
+			armBasePosR = myGraphics.position - (myGraphics.forward * shoulderOffset) + (myTransform.up * 0.4f);
 
 			if(!flee) 
 			{
-				armRelaxPosL = myGraphics.position + (myGraphics.forward * armLengthTemp) - (myTransform.up * armLength);
-				armRelaxPosR = myGraphics.position - (myGraphics.forward * armLengthTemp) - (myTransform.up * armLength);
+				armRelaxPosL = myGraphics.position + (myGraphics.forward * shoulderOffset) - (myTransform.up * armLength);
+				armRelaxPosR = myGraphics.position - (myGraphics.forward * shoulderOffset) - (myTransform.up * armLength);
 
-				armTargetPosL = myGraphics.position + (myGraphics.forward * armLengthTemp) - (myTransform.up * armLength * 0.75f) + (myGraphics.right * armLength * 0.3f);
-				armTargetPosR = myGraphics.position - (myGraphics.forward * armLengthTemp) - (myTransform.up * armLength * 0.75f) + (myGraphics.right * armLength * 0.3f);
+				armTargetPosL = myGraphics.position + (myGraphics.forward * shoulderOffset) - (myTransform.up * armLength * 0.75f) + (myGraphics.right * armLength * 0.3f);
+				armTargetPosR = myGraphics.position - (myGraphics.forward * shoulderOffset) - (myTransform.up * armLength * 0.75f) + (myGraphics.right * armLength * 0.3f);
 
-				armBackPosL = myGraphics.position + (myGraphics.forward * armLengthTemp) - (myTransform.up * armLength * 0.75f) - (myGraphics.right * armLength * 0.3f);
-				armBackPosR = myGraphics.position - (myGraphics.forward * armLengthTemp) - (myTransform.up * armLength * 0.75f) - (myGraphics.right * armLength * 0.3f);
+				armBackPosL = myGraphics.position + (myGraphics.forward * shoulderOffset) - (myTransform.up * armLength * 0.75f) - (myGraphics.right * armLength * 0.3f);
+				armBackPosR = myGraphics.position - (myGraphics.forward * shoulderOffset) - (myTransform.up * armLength * 0.75f) - (myGraphics.right * armLength * 0.3f);
 			}else if(flee) 
 			{
-				armRelaxPosL = myGraphics.position + (myGraphics.forward * armLengthTemp * 1.1f) + (myTransform.up * armLength);
-				armRelaxPosR = myGraphics.position - (myGraphics.forward * armLengthTemp * 1.1f) + (myTransform.up * armLength);
+				armRelaxPosL = myGraphics.position + (myGraphics.forward * shoulderOffset * 1.1f) + (myTransform.up * armLength);
+				armRelaxPosR = myGraphics.position - (myGraphics.forward * shoulderOffset * 1.1f) + (myTransform.up * armLength);
 
-				armTargetPosL = myGraphics.position + (myGraphics.forward * armLengthTemp * 1.1f) + (myTransform.up * armLength * 0.8f) + (myGraphics.right * armLength * 0.5f);
-				armTargetPosR = myGraphics.position - (myGraphics.forward * armLengthTemp * 1.1f) + (myTransform.up * armLength * 0.8f) + (myGraphics.right * armLength * 0.5f);
+				armTargetPosL = myGraphics.position + (myGraphics.forward * shoulderOffset * 1.1f) + (myTransform.up * armLength * 0.8f) + (myGraphics.right * armLength * 0.5f);
+				armTargetPosR = myGraphics.position - (myGraphics.forward * shoulderOffset * 1.1f) + (myTransform.up * armLength * 0.8f) + (myGraphics.right * armLength * 0.5f);
 
-				armBackPosL = myGraphics.position + (myGraphics.forward * armLengthTemp * 1.1f) + (myTransform.up * armLength * 0.8f) - (myGraphics.right * armLength * 0.5f);
-				armBackPosR = myGraphics.position - (myGraphics.forward * armLengthTemp * 1.1f) + (myTransform.up * armLength * 0.8f) - (myGraphics.right * armLength * 0.5f);
+				armBackPosL = myGraphics.position + (myGraphics.forward * shoulderOffset * 1.1f) + (myTransform.up * armLength * 0.8f) - (myGraphics.right * armLength * 0.5f);
+				armBackPosR = myGraphics.position - (myGraphics.forward * shoulderOffset * 1.1f) + (myTransform.up * armLength * 0.8f) - (myGraphics.right * armLength * 0.5f);
 
 			}
 
@@ -1445,7 +1445,7 @@ public class BipedMovement : MonoBehaviour {
 		}
 	}
 
-	void DebugLines () 
+	void CastFeetRays () 
 	{
 		Vector3 rayPointBegL = legBasePosL;
 		Vector3 rayPointBegR = legBasePosR;

@@ -85,10 +85,10 @@ public class BmxScript : MonoBehaviour
 
     void Update()
     {
-        float _dChar = Vector3.Distance(myTransform.position, GameManager.player.position);
-        float _dBmx = 4f;
+        float _distance = Vector3.Distance(myTransform.position, GameManager.player.position);
+        float _range = 4f;
 
-        if (_dChar <= _dBmx)
+        if (_distance <= _range)
         {
             if (Input.GetButtonDown("triggerGamepad") || Input.GetKeyDown(KeyCode.C))
             {
@@ -106,10 +106,10 @@ public class BmxScript : MonoBehaviour
         }
         else if (GameManager.playerScript.onBmx)
         {
-            float _theDelta = 0.15f;
+            float _inputThreshold = 0.15f;
 
-            if (Mathf.Abs(GameManager.playerScript.horInput) > _theDelta || 
-                Mathf.Abs(GameManager.playerScript.verInput) > _theDelta)
+            if (Mathf.Abs(GameManager.playerScript.horInput) > _inputThreshold || 
+                Mathf.Abs(GameManager.playerScript.verInput) > _inputThreshold)
             {
                 wheelRotSpdCur += (wheelRotSpdMax - wheelRotSpdCur) * wheelRotSpdAcc;
                 rotSpdCur += (rotSpdMax - rotSpdCur) * rotSpdAcc;
@@ -152,10 +152,10 @@ public class BmxScript : MonoBehaviour
         _tilt.z = Mathf.Clamp((GameManager.playerScript.legCurPosL - GameManager.playerScript.legCurPosR).z * 0.05f, 0, 0.15f);
 
 
-        float _theDelta = 0.15f;
+        float _inputThreshold = 0.15f;
 
-        if (Mathf.Abs(GameManager.playerScript.horInput) > _theDelta || 
-            Mathf.Abs(GameManager.playerScript.verInput) > _theDelta)
+        if (Mathf.Abs(GameManager.playerScript.horInput) > _inputThreshold || 
+            Mathf.Abs(GameManager.playerScript.verInput) > _inputThreshold)
         {
             if (InputManager.wheelieButtonHold)
             {

@@ -161,11 +161,11 @@ public class CarScript : MonoBehaviour
 
                     for (int _counter = 0; _counter < _explosionNum; _counter++)
                     {
-                        float _explosionOffSetX = 2;
+                        float _explosionOffsetX = 2;
                         float _explosionOffsetY = 2;
                         float _explosionOffsetZ = 4;
                             
-                        Vector3 _explosionOffset = new Vector3(Random.Range(_explosionOffSetX, -_explosionOffSetX),
+                        Vector3 _explosionOffset = new Vector3(Random.Range(_explosionOffsetX, -_explosionOffsetX),
                             Random.Range(_explosionOffsetY, -_explosionOffsetY),
                             Random.Range(_explosionOffsetZ, -_explosionOffsetZ));
 

@@ -244,7 +244,7 @@ public class BipedMovement : MonoBehaviour {
 
 	void Start () {
 	
-		isPlayer = name == "player" ? true : false;
+		isPlayer = name == "player";
 
 		myAudioSource = GetComponent<AudioSource> ();
 
@@ -435,8 +435,8 @@ public class BipedMovement : MonoBehaviour {
 		legUpL = false;
 		legUpR = false;
 
-		legBasePosL = ((myTransform.position - (myTransform.up * 0.5f)));
-		legBasePosR = ((myTransform.position - (myTransform.up * 0.5f)));
+		legBasePosL = myTransform.position - (myTransform.up * 0.5f);
+		legBasePosR = myTransform.position - (myTransform.up * 0.5f);
 
 		legCurPosL = legBasePosL + new Vector3(0.0f, -legLength, 0.0f);
 		legCurPosR = legBasePosR + new Vector3(0.0f, -legLength, 0.0f);
@@ -1067,9 +1067,7 @@ public class BipedMovement : MonoBehaviour {
 		myBody.localScale = bodyCurScale;
 		bodyCurScale += (bodyMinScale - bodyCurScale) * (bodyPosSpd * 0.5f);
 
-		Vector3 tempBodyPos = bodyBlendPos;
-
-		myGraphics.position += (tempBodyPos - myGraphics.position) * bodyPosSpd;
+		myGraphics.position += (bodyBlendPos - myGraphics.position) * bodyPosSpd;
 
 		//--Body--
 

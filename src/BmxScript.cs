@@ -143,13 +143,12 @@ public class BmxScript : MonoBehaviour
 
         myTransform.Translate(myGraphics.right * bmxSpdCur);
 
-        Quaternion _tilt = Quaternion.identity;
         Vector3 _dirTarget = myTransform.position + new Vector3(GameManager.playerScript.horInput * 5, 0, GameManager.playerScript.verInput * 5);
-        _tilt = Quaternion.LookRotation(myTransform.position - _dirTarget) * Quaternion.Euler(0, 90, 0);
+        Quaternion _tilt = Quaternion.LookRotation(myTransform.position - _dirTarget) * Quaternion.Euler(0, 90, 0);
 
         Vector3 offsetFeet = (GameManager.playerScript.legCurPosL - GameManager.playerScript.legCurPosR);
         _tilt.x = Mathf.Clamp(offsetFeet.x * 0.05f, 0, 0.15f);
-        _tilt.z = Mathf.Clamp((GameManager.playerScript.legCurPosL - GameManager.playerScript.legCurPosR).z * 0.05f, 0, 0.15f);
+        _tilt.z = Mathf.Clamp(offsetFeet.z * 0.05f, 0, 0.15f);
 
 
         float _inputThreshold = 0.15f;

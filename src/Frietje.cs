@@ -78,8 +78,6 @@ public class Frietje : MonoBehaviour
             float _distance = Vector3.Distance(myTransform.position, GameManager.player.position);
             float _range = 2f;
 
-            float _delta = 1f;
-
             if (_distance <= _range)
             {
                 collected = true;

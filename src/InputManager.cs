@@ -34,10 +34,10 @@ public class InputManager : MonoBehaviour
 	
 	void GetInput()
 	{
-        sprintButtonHold = (Input.GetButton("sprintGamepad") || Input.GetKey(KeyCode.X)) ? true : false;
+        sprintButtonHold = Input.GetButton("sprintGamepad") || Input.GetKey(KeyCode.X);
 
-        attackButtonHold = (Input.GetButton("attackGamepad")) ? true : false;
-        fireButtonHold = (Input.GetAxisRaw("fireGamepad") > 0 || Input.GetKey(KeyCode.Z)) ? true : false;
-        wheelieButtonHold = (Input.GetAxisRaw("wheelieGamepad") > 0 || Input.GetKey(KeyCode.Space)) ? true : false;
+        attackButtonHold = Input.GetButton("attackGamepad");
+        fireButtonHold = Input.GetAxisRaw("fireGamepad") > 0 || Input.GetKey(KeyCode.Z);
+        wheelieButtonHold = Input.GetAxisRaw("wheelieGamepad") > 0 || Input.GetKey(KeyCode.Space);
 	}
 }

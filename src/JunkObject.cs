@@ -9,9 +9,7 @@ using UnityEngine;
 public class JunkObject : MonoBehaviour
 {
 	private Transform myTransform;
-#pragma warning disable 649
     private Rigidbody myRigidbody;
-#pragma warning restore 649
     
     private GameObject bigExplosionPrefab;
 	private GameObject scrapParticlesPrefab;

@@ -59,7 +59,7 @@ public class MenuScript : MonoBehaviour
 
         headClosed = meeuwObj.FindChild("headClosed").gameObject;
         headOpen = meeuwObj.FindChild("headOpen").gameObject;
-        headOpen.gameObject.SetActive(false);
+        headOpen.SetActive(false);
         
         startPos = meeuwObj.localPosition;
         // The target is 2.75 units along the object's right and up axes from where it started, and

@@ -12,13 +12,11 @@ using System.Collections.Generic;
 public class RandomObject : MonoBehaviour
 {
 	private Transform myTransform;
-#pragma warning disable 649
     private Renderer myRenderer;
 	
 	private Rigidbody myRigidbody;
 	
 	private AudioSource myAudioSource;
-#pragma warning restore 649
 
     private GameObject onSmokeParticlePrefab;
 	private GameObject onFireParticlePrefab;
